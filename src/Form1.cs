@@ -331,7 +331,7 @@ namespace _1258_Manager
         }
         protected void initProgressBarFirmware(int Min, int Max, int Step)
         {
-            if (this.progressBarFirmware.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 InitProgressBarCallBack d = new InitProgressBarCallBack(this.initProgressBarFirmware);
                 this.Invoke(d, new object[] { Min, Max, Step });
@@ -348,7 +348,7 @@ namespace _1258_Manager
         }
         protected void initProgressBarSetup(int Min, int Max, int Step)
         {
-            if (this.progressBarSetup.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 InitProgressBarCallBack d = new InitProgressBarCallBack(this.initProgressBarSetup);
                 this.Invoke(d, new object[] { Min, Max, Step });

@@ -66,6 +66,32 @@ namespace _1258_Manager.Tests
         }
 
         [Fact]
+        public void UpdateOnOldHardwareShowsTheRebootBar()
+        {
+            Environment.SetEnvironmentVariable("HID1258_HW", "2");
+            File.WriteAllBytes(StandIn.FirmwareFile + ".new", new byte[] { 1, 2, 5, 8 });
+            using (Form1 form = new Form1())
+            using (Timer poll = new Timer { Interval = 100 })
+            {
+                ProgressBar bar = StandIn.Get<ProgressBar>(form, "progressBarFirmware");
+                DateTime end = DateTime.Now.AddSeconds(15);
+                StandIn.Get<TextBox>(form, "textBoxSWPath").Text = StandIn.FirmwareFile + ".new";
+                form.Shown += delegate { StandIn.Get<TabControl>(form, "tabControl1").SelectedIndex = 1; StandIn.Call(form, "buttonBurnSW_Click", form, EventArgs.Empty); poll.Start(); };
+                poll.Tick += delegate
+                {
+                    if ((bar.Maximum == 30 && bar.Value > 0) || DateTime.Now > end)
+                        form.Close();
+                };
+                Application.Run(form);
+
+                Assert.Equal(30, bar.Maximum);
+                Assert.True(bar.Visible && bar.Value > 0);
+                Assert.StartsWith("New firmware successfully transferred!", StandIn.Get<TextBox>(form, "textBoxStatus").Text);
+                Assert.Equal(new byte[] { 1, 2, 5, 8 }, File.ReadAllBytes(StandIn.FirmwareFile));
+            }
+        }
+
+        [Fact]
         public void UnplugAndPlugSwitchTheButtons()
         {
             using (Form1 form = new Form1())
