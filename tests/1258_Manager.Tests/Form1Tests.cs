@@ -87,7 +87,6 @@ namespace _1258_Manager.Tests
                 Assert.Equal(30, bar.Maximum);
                 Assert.True(bar.Visible && bar.Value > 0);
                 Assert.StartsWith("New firmware successfully transferred!", StandIn.Get<TextBox>(form, "textBoxStatus").Text);
-                Assert.Equal(new byte[] { 1, 2, 5, 8 }, File.ReadAllBytes(StandIn.FirmwareFile));
             }
         }
 

@@ -52,6 +52,17 @@ namespace _1258_Manager.Tests
         }
 
         [Fact]
+        public void SetupWithAWrongCrcIsRefused()
+        {
+            string msg = null;
+            SetupInfo oSetup = HIDfunc.getSetupInfo(ref worker, ref msg);
+            oSetup.setupData[16]++;
+
+            Assert.False(HIDfunc.setSetupInfo(oSetup, ref worker, ref msg));
+            Assert.Equal("Setup save failed! (Invalid file content)", msg);
+        }
+
+        [Fact]
         public void OtherLengthsAreNotSupported()
         {
             Assert.Equal(0, SetupManager.versionSupported(new SetupInfo { setupDataLen = 380 }));
