@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace _1258_Manager
 {
     /// <summary>
-    /// API declarations relating to file I/O.
+    /// API declarations relating to file I/O. The library is named "kernel32", as Mono takes "kernel32.dll" for its own.
     /// </summary>
     sealed class FileIOApiDeclarations
     {
@@ -15,7 +15,6 @@ namespace _1258_Manager
         public const int FILE_FLAG_OVERLAPPED = 0x40000000;
         public const int INVALID_HANDLE_VALUE = -1;
         public const int OPEN_EXISTING = 3;
-        public const int WAIT_TIMEOUT = 0x102;
         public const int WAIT_OBJECT_0 = 0;
         public const int ERROR_IO_PENDING = 997;
 
