@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace _1258_Manager
 {
@@ -16,9 +17,11 @@ namespace _1258_Manager
 			try
 			{
 				tmpStr = new string('\0', 129);
+				StringBuilder tmpBuffer = new StringBuilder(129);
 				errCode = Marshal.GetLastWin32Error();
 				long temp = 0;
-				nErrorCode = DebuggingDeclarations.FormatMessage(FORMAT_MESSAGE_FROM_SYSTEM, ref temp, errCode, 0, tmpStr, 128, 0);
+				nErrorCode = DebuggingDeclarations.FormatMessage(FORMAT_MESSAGE_FROM_SYSTEM, ref temp, errCode, 0, tmpBuffer, 128, 0);
+				tmpStr = tmpBuffer.ToString();
 				if (nErrorCode > 2)       // Remove CRLF at end
 				{
 					tmpStr = tmpStr.Remove(nErrorCode - 2, 2);
