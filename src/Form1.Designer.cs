@@ -132,7 +132,7 @@ namespace _1258_Manager
             this.buttonGetSetup.TabIndex = 9;
             this.buttonGetSetup.Text = "Get setup";
             this.buttonGetSetup.UseVisualStyleBackColor = true;
-            this.buttonGetSetup.Click += new System.EventHandler(this.button1_Click);
+            this.buttonGetSetup.Click += new System.EventHandler(this.buttonGetSetup_Click);
             // 
             // tabControl1
             // 

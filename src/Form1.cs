@@ -14,8 +14,8 @@ namespace _1258_Manager
         private delegate void SetTextCallback(string text);
         private delegate void SetEnabled(bool Enabled);
         private delegate void InitProgressBarCallBack(int Min, int Max, int Step);
-        private delegate void InitProgressBarCallBack2();
-        private delegate void InitProgressBarCallBack3(bool Show);
+        private delegate void StepProgressBarCallBack();
+        private delegate void ShowProgressBarCallBack(bool Show);
         private HIDfunctions HIDfunc = new HIDfunctions();
         private _1258_Manager.Properties.Settings settings = new Settings();
         private BackgroundWorker SWUpdateBackgroundWorker = new BackgroundWorker();
@@ -367,7 +367,7 @@ namespace _1258_Manager
         {
             if (this.progressBarFirmware.InvokeRequired)
             {
-                InitProgressBarCallBack2 d = new InitProgressBarCallBack2(this.stepProgressBarFirmware);
+                StepProgressBarCallBack d = new StepProgressBarCallBack(this.stepProgressBarFirmware);
                 this.Invoke(d);
             }
             else
@@ -379,7 +379,7 @@ namespace _1258_Manager
         {
             if (this.progressBarSetup.InvokeRequired)
             {
-                InitProgressBarCallBack2 d = new InitProgressBarCallBack2(this.stepProgressBarSetup);
+                StepProgressBarCallBack d = new StepProgressBarCallBack(this.stepProgressBarSetup);
                 this.Invoke(d);
             }
             else
@@ -391,7 +391,7 @@ namespace _1258_Manager
         {
             if (this.progressBarFirmware.InvokeRequired)
             {
-                InitProgressBarCallBack3 d = new InitProgressBarCallBack3(this.showStepbarFirmware);
+                ShowProgressBarCallBack d = new ShowProgressBarCallBack(this.showStepbarFirmware);
                 this.Invoke(d, new object[] { Show });
             }
             else
@@ -403,7 +403,7 @@ namespace _1258_Manager
         {
             if (this.progressBarSetup.InvokeRequired)
             {
-                InitProgressBarCallBack3 d = new InitProgressBarCallBack3(this.showStepbarSetup);
+                ShowProgressBarCallBack d = new ShowProgressBarCallBack(this.showStepbarSetup);
                 this.Invoke(d, new object[] { Show });
             }
             else
@@ -544,7 +544,7 @@ namespace _1258_Manager
         }
 
   
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonGetSetup_Click(object sender, EventArgs e)
         {
             SetupGetterBackgroundWorker.RunWorkerAsync();
         }

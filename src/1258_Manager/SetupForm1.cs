@@ -91,7 +91,7 @@ namespace _1258_Manager
 			hb.ShowDialog();
 		}
 
-		private void OnFormHelpRequsted(object sender, HelpEventArgs hlpevent)
+		private void OnFormHelpRequested(object sender, HelpEventArgs hlpevent)
 		{
 			hlpevent.Handled = true;
 			Thread t = new Thread(new ThreadStart(helpThreadFunction));
@@ -292,7 +292,7 @@ namespace _1258_Manager
 			this.Name = "SetupForm1";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Setup Info v1";
-			this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnFormHelpRequsted);
+			this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnFormHelpRequested);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 

@@ -103,7 +103,7 @@ namespace _1258_Manager
 			hb.ShowDialog();
 		}
 
-		private void OnFormHelpRequsted(object sender, HelpEventArgs hlpevent)
+		private void OnFormHelpRequested(object sender, HelpEventArgs hlpevent)
 		{
 			hlpevent.Handled = true;
 			Thread t = new Thread(new ThreadStart(helpThreadFunction));
@@ -327,7 +327,7 @@ namespace _1258_Manager
 			this.Name = "SetupForm2";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Setup Info v2";
-			this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnFormHelpRequsted);
+			this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnFormHelpRequested);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 

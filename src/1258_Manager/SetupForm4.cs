@@ -145,7 +145,7 @@ namespace _1258_Manager
 			hb.ShowDialog();
 		}
 
-		private void OnFormHelpRequsted(object sender, HelpEventArgs hlpevent)
+		private void OnFormHelpRequested(object sender, HelpEventArgs hlpevent)
 		{
 			hlpevent.Handled = true;
 			Thread t = new Thread(new ThreadStart(helpThreadFunction));
@@ -498,7 +498,7 @@ namespace _1258_Manager
 			this.Name = "SetupForm4";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Setup Info v4";
-			this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnFormHelpRequsted);
+			this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnFormHelpRequested);
 			this.groupBoxPOTS1.ResumeLayout(false);
 			this.groupBoxPOTS1.PerformLayout();
 			this.ResumeLayout(false);

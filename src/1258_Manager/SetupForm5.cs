@@ -494,7 +494,7 @@ namespace _1258_Manager
 			this.comboBoxTonesCongestionTone.Name = "comboBoxTonesCongestionTone";
 			this.comboBoxTonesCongestionTone.Size = new System.Drawing.Size(249, 21);
 			this.comboBoxTonesCongestionTone.TabIndex = 30;
-			this.comboBoxTonesCongestionTone.SelectedIndexChanged += new System.EventHandler(this.OnCongestionToneChane);
+			this.comboBoxTonesCongestionTone.SelectedIndexChanged += new System.EventHandler(this.OnCongestionToneChange);
 			// 
 			// groupBoxOwnGSMTones
 			// 
@@ -616,7 +616,7 @@ namespace _1258_Manager
 			this.Name = "SetupForm5";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Setup Info v5";
-			this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnFormHelpRequsted);
+			this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnFormHelpRequested);
 			this.groupBoxPOTS1.ResumeLayout(false);
 			this.groupBoxPOTS1.PerformLayout();
 			this.groupBoxTones.ResumeLayout(false);
@@ -817,7 +817,7 @@ namespace _1258_Manager
 			helpBrowser.ShowDialog();
 		}
 
-		private void OnFormHelpRequsted(object sender, HelpEventArgs hlpevent)
+		private void OnFormHelpRequested(object sender, HelpEventArgs hlpevent)
 		{
 			hlpevent.Handled = true;
 			Thread helpThread = new Thread(new ThreadStart(helpThreadFunction));
@@ -940,7 +940,7 @@ namespace _1258_Manager
 			comboBoxTonesCountry.SelectedIndex = 0;		
 		}
 
-		private void OnCongestionToneChane(object sender, System.EventArgs e)
+		private void OnCongestionToneChange(object sender, System.EventArgs e)
 		{
 			// Deselect country
 			comboBoxTonesCountry.SelectedIndex = 0;		
