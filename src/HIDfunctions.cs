@@ -116,7 +116,7 @@ namespace _1258_Manager
 
                 success = true;
 
-                int size = dataBuff.Length; int pos = 0; int progress = 0;
+                int size = dataBuff.Length; int pos = 0;
 
                 backgroundWorker.ReportProgress(0);
 
@@ -129,7 +129,6 @@ namespace _1258_Manager
                     success = myOutputReport.Write(OutputReportBuffer, _WriteHandle);
 
                     size -= _MyHID.Capabilities.OutputReportByteLength - 1;
-                    progress += _MyHID.Capabilities.OutputReportByteLength - 1;
 
                     backgroundWorker.ReportProgress(pos * 100 / dataBuff.Length);
 
@@ -221,8 +220,8 @@ namespace _1258_Manager
                 //Get version
                 OutputReportBuffer = new byte[_MyHID.Capabilities.OutputReportByteLength];
                 OutputReportBuffer[0] = 0;
-                OutputReportBuffer[1] = (byte)Convert.ToInt32("0x55", 16); //Sync Marker
-                OutputReportBuffer[2] = (byte)Convert.ToInt32("0xaa", 16); //Sync Marker
+                OutputReportBuffer[1] = 0x55; //Sync Marker
+                OutputReportBuffer[2] = 0xaa; //Sync Marker
                 OutputReportBuffer[3] = 0x02;
                 OutputReportBuffer[4] = (byte)(~0x02 & 0xFF);
 
@@ -305,8 +304,8 @@ namespace _1258_Manager
                 //Get version
                 OutputReportBuffer = new byte[_MyHID.Capabilities.OutputReportByteLength];
                 OutputReportBuffer[0] = 0;
-                OutputReportBuffer[1] = (byte)Convert.ToInt32("0x55", 16); //Sync Marker
-                OutputReportBuffer[2] = (byte)Convert.ToInt32("0xaa", 16); //Sync Marker
+                OutputReportBuffer[1] = 0x55; //Sync Marker
+                OutputReportBuffer[2] = 0xaa; //Sync Marker
                 OutputReportBuffer[3] = 0x05;
                 OutputReportBuffer[4] = (byte)(~0x05 & 0xFF);     //Checksum
 
@@ -382,7 +381,7 @@ namespace _1258_Manager
 
                 success = true;
 
-                int size = dataBuff.Length; int pos = 0; int progress = 0;
+                int size = dataBuff.Length; int pos = 0;
 
                 backgroundWorker.ReportProgress(0);
 
@@ -395,7 +394,6 @@ namespace _1258_Manager
                     success = myOutputReport.Write(OutputReportBuffer, _WriteHandle);
 
                     size -= _MyHID.Capabilities.OutputReportByteLength - 1;
-                    progress += _MyHID.Capabilities.OutputReportByteLength - 1;
 
                     backgroundWorker.ReportProgress(pos * 100 / dataBuff.Length);
 
@@ -490,8 +488,8 @@ namespace _1258_Manager
                 if ((maxLen - 1) % 8 == 0) maxLen--; //To make it 64 or 32
 
                 OutputReportBuffer[0] = 0;
-                OutputReportBuffer[1] = (byte)Convert.ToInt32("0x55", 16); //Sync Marker
-                OutputReportBuffer[2] = (byte)Convert.ToInt32("0xaa", 16); //Sync Marker
+                OutputReportBuffer[1] = 0x55; //Sync Marker
+                OutputReportBuffer[2] = 0xaa; //Sync Marker
                 OutputReportBuffer[3] = 0x03;
                 OutputReportBuffer[4] = (byte)(~0x03 & 0xFF);     //Checksum
 
@@ -700,14 +698,12 @@ namespace _1258_Manager
             string[] Devices = new string[128];
             Guid HidGuid; 
             int Count = 0; 
-            int Index = 0;
 
             //your VendorID and Product ID
             Int16 MyVendorID = 0x1E3B;
             Int16 MyProductID = 0x04EA;
 
 
-            int hHandle;
             int Result = 0; 
             FileIOApiDeclarations.SECURITY_ATTRIBUTES SA; 
             SA = new FileIOApiDeclarations.SECURITY_ATTRIBUTES();
@@ -726,10 +722,8 @@ namespace _1258_Manager
 
                 HidApiDeclarations.HidD_GetHidGuid(ref HidGuid);
 
-                HidGuid.ToString();
-
                 //Returns an array of strings containing the device path names for all attached HID devices.
-                Success = (_MyDeviceManagement.FindDeviceFromGuid(HidGuid, ref Devices) == true);
+                Success = _MyDeviceManagement.FindDeviceFromGuid(HidGuid, ref Devices);
 
 
                 if (Success)

@@ -72,7 +72,6 @@ namespace _1258_Manager
 
 				double dB = Convert.ToDouble(dbTxt) + zeroMvdB;
 
-				zeroDb = Convert.ToDouble(ZeroDbRaw);
 				double rawValue = (16384 * Math.Pow(10, dB / 20.0));
 				return Convert.ToUInt16(rawValue);
 			}
@@ -123,7 +122,6 @@ namespace _1258_Manager
 
 				double dB = Convert.ToDouble(dbTxt) + zeroMvdB;
 
-				zeroDb = Convert.ToDouble(ZeroDbRaw);
 				double rawValue = (32768 * Math.Pow(10, dB / 20.0));
 				return Convert.ToUInt16(rawValue);
 			}

@@ -755,9 +755,7 @@ namespace _1258_Manager
 				SetZeroTermString(20, textBoxGSMBatteryAlarmNr.Text);
 				SetZeroTermString(41, textBoxGSMBatteryAlarmText.Text);
 				SetZeroTermString(202, textBoxGSMBatteryResetText.Text);
-				double tmpDb =Convert.ToDouble(comboBoxGSMAttOut.SelectedItem.ToString());
-				tmpDb = getOutDbRaw(tmpDb.ToString(), GsmOutDb);
-				SetUInt16(364, tmpDb.ToString());
+				SetUInt16(364, getOutDbRaw(comboBoxGSMAttOut.SelectedItem.ToString(), GsmOutDb).ToString());
 				SetUInt16(366, getInDbRaw(comboBoxGSMGainIn.SelectedItem.ToString(), GsmInDb).ToString());
 				SetUInt16(368, textBoxPOTS1TotalCycleTime.Text);
 				SetByte(370, textBoxPOTS1PowerUpTime.Text);
