@@ -89,7 +89,7 @@ namespace _1258_Manager
         /// <summary>
         /// Programs the firmware by breaking it into chunks and sending to the device in chunks.
         /// </summary>
-        /// <param name="backgroundWorker">A background worker to use for calling ReportProcess.</param>
+        /// <param name="backgroundWorker">A background worker to use for calling ReportProgress.</param>
         /// <param name="FilePath">The binary file path.</param>
         /// <param name="msg">A string to store messages.</param>
         /// <returns>True if operation was successful.</returns>
@@ -199,7 +199,7 @@ namespace _1258_Manager
         /// <summary>
         /// Gets software version.
         /// </summary>
-        /// <param name="inData">The string of incoming data form the device.</param>
+        /// <param name="inData">The string of incoming data from the device.</param>
         /// <param name="version">The version array which contains the 4 versions in order.</param>
         /// <returns>True if operation was successful.</returns>
         public bool getSWversion(ref string inData, ref byte[] version)
@@ -285,7 +285,7 @@ namespace _1258_Manager
         /// <summary>
         /// Gets hardware version.
         /// </summary>
-        /// <param name="inData">The string of incoming data form the device containing hardware version info.</param>
+        /// <param name="inData">The string of incoming data from the device containing hardware version info.</param>
         /// <returns>True if operation was successful.</returns>
         public bool getHWversion(ref string inData)
         {
@@ -355,7 +355,7 @@ namespace _1258_Manager
         /// Sets setup info. Initiates writing.
         /// </summary>
         /// <param name="setupInfo">A setup info with setup data and sw version.</param>
-        /// <param name="backgroundWorker">A background worker to use for calling ReportProcess.</param>
+        /// <param name="backgroundWorker">A background worker to use for calling ReportProgress.</param>
         /// <param name="msg">A string to store messages.</param>
         /// <returns>True if operation was successful.</returns>
         public bool setSetupInfo(SetupInfo setupInfo, ref BackgroundWorker backgroundWorker, ref string msg)
@@ -464,7 +464,7 @@ namespace _1258_Manager
         /// <summary>
         /// Gets setup info from the device, reading the setup data in chunks.
         /// </summary>
-        /// <param name="worker">BackgroundWorker object to use for ReportProcess.</param>
+        /// <param name="worker">BackgroundWorker object to use for ReportProgress.</param>
         /// <param name="msg">String to store messages.</param>
         /// <returns>Null if operation failed.</returns>
         public SetupInfo getSetupInfo(ref BackgroundWorker worker, ref string msg)
