@@ -16,6 +16,7 @@ namespace _1258_Manager
         public const int INVALID_HANDLE_VALUE = -1;
         public const int OPEN_EXISTING = 3;
         public const int WAIT_OBJECT_0 = 0;
+        public const int INFINITE = -1;
         public const int ERROR_IO_PENDING = 997;
 
         [StructLayout(LayoutKind.Sequential)]

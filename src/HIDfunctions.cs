@@ -112,6 +112,12 @@ namespace _1258_Manager
 
                 byte[] dataBuff = GetFirmware(_MyHID.Capabilities.OutputReportByteLength, FilePath);
 
+                if (dataBuff.Length == 0)
+                {
+                    msg = "Could not read the firmware file!";
+                    return false;
+                }
+
                 Hid.OutputReport myOutputReport = new Hid.OutputReport();
 
                 success = true;
@@ -151,8 +157,11 @@ namespace _1258_Manager
  
 
                 Thread.Sleep(0);
-                //Block Here with Expiration
-                if(!res.AsyncWaitHandle.WaitOne(15000,false))
+                //Block Here with Expiration, then collect the read's out values
+                bool completed = res.AsyncWaitHandle.WaitOne(15000,false);
+                dg.EndInvoke(ref _MyDeviceDetected, ref InputReportBuffer, ref success, res);
+                res.AsyncWaitHandle.Close();
+                if(!completed || !success)
                 {
                     msg = "Failed getting acknowledge from the device!";
                     return false;
@@ -416,8 +425,11 @@ namespace _1258_Manager
 
 
                 Thread.Sleep(0);
-                //Block Here with Expiration
-                if (!res.AsyncWaitHandle.WaitOne(15000, false))
+                //Block Here with Expiration, then collect the read's out values
+                bool completed = res.AsyncWaitHandle.WaitOne(15000, false);
+                dg.EndInvoke(ref _MyDeviceDetected, ref InputReportBuffer, ref success, res);
+                res.AsyncWaitHandle.Close();
+                if (!completed || !success)
                 {
                     msg = "Failed getting acknowledge from the device!";
                     return false;

@@ -67,7 +67,9 @@ namespace _1258_Manager
                     }
                     else
                     {
+                        //The cancelled read completes and signals the event: wait for it before its memory is freed
                         FileIOApiDeclarations.CancelIo(readHandle);
+                        FileIOApiDeclarations.WaitForSingleObject(HIDOverlapped.hEvent, FileIOApiDeclarations.INFINITE);
                         success = false;
                     }
                 }

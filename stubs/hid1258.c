@@ -18,8 +18,9 @@
  * Devices: another HID device (listed first) and the 1258 (VID 0x1E3B,
  * PID 0x04EA), 65-byte input and output reports (report ID 0 + 64 bytes).
  * ReadFile (overlapped) completes at once with the next queued input report and
- * signals the event, or stays pending (error 997) and never completes; then
- * WaitForSingleObject sleeps its timeout and gives WAIT_TIMEOUT.
+ * signals the event, or stays pending (error 997) until CancelIo completes it
+ * and signals the event; till then WaitForSingleObject sleeps its timeout and
+ * gives WAIT_TIMEOUT.
  * Protocol: a command is the output report 00 55 AA cmd ~cmd.
  *   02: 00 06 + firmware version (ASCII);  05: 00 06 + hardware version (ASCII)
  *   03: 00 06 lenLo lenHi v0 v1 v2 v3, then the setup block, 64 bytes a report
@@ -86,7 +87,7 @@ static int present(int dev) { return dev != DEV1258 || strcmp(env("HID1258_UNPLU
 /* ---- kernel32: handles, events, and the 1258 itself ---- */
 
 static pthread_mutex_t mtx = PTHREAD_MUTEX_INITIALIZER;
-static struct slot { int tag, signaled; } slots[NSLOT];
+static struct slot { int tag, signaled, pending; } slots[NSLOT];   /* pending: the event of a read left pending */
 static uint8_t queue[QMAX][REPORT];
 static int qhead, qcount;
 static struct { int active, cmd; uint32_t len, got; uint8_t *buf; } stream;
@@ -266,18 +267,24 @@ EXPORT int32_t CloseHandle(int32_t h)
     return s != NULL;
 }
 
-EXPORT int32_t CancelIo(int32_t h)
+EXPORT int32_t CancelIo(int32_t h)   /* the pending read completes, cancelled, and signals its event */
 {
-    (void)h;   /* a pending read never completes: nothing to undo */
-    return 1;
+    pthread_mutex_lock(&mtx);
+    struct slot *s = lookup(h);
+    if (s && s->pending) {
+        slots[(s->pending & 0xFFF) >> 2].signaled = 1;
+        s->pending = 0;
+    }
+    pthread_mutex_unlock(&mtx);
+    return s != NULL;
 }
 
 /* Overlapped: completes at once with the next queued report, else stays pending
- * (error 997) and never completes. */
+ * (error 997) until CancelIo. */
 EXPORT int32_t ReadFile(int32_t h, void *buf, int32_t n, int32_t *nread, OVERLAPPED *ov)
 {
     int ok;
-    (void)h; (void)n;
+    (void)n;
     pthread_mutex_lock(&mtx);
     ok = qcount > 0;
     if (ok) {
@@ -286,7 +293,8 @@ EXPORT int32_t ReadFile(int32_t h, void *buf, int32_t n, int32_t *nread, OVERLAP
         qcount--;
         *nread = REPORT;
         slots[(ov->hEvent & 0xFFF) >> 2].signaled = 1;
-    }
+    } else if (lookup(h))
+        lookup(h)->pending = ov->hEvent;
     pthread_mutex_unlock(&mtx);
     if (!ok)
         errno = 997;   /* ERROR_IO_PENDING */
