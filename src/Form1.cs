@@ -539,14 +539,16 @@ namespace _1258_Manager
 
         private void buttonBurnSW_Click(object sender, EventArgs e)
         {
-            SWUpdateBackgroundWorker.RunWorkerAsync();
+            if (!SWUpdateBackgroundWorker.IsBusy)
+                SWUpdateBackgroundWorker.RunWorkerAsync();
             
         }
 
   
         private void buttonGetSetup_Click(object sender, EventArgs e)
         {
-            SetupGetterBackgroundWorker.RunWorkerAsync();
+            if (!SetupGetterBackgroundWorker.IsBusy)
+                SetupGetterBackgroundWorker.RunWorkerAsync();
         }
 
         private void OnFormClosed(object sender, FormClosedEventArgs e)
