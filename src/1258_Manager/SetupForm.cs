@@ -77,10 +77,8 @@ namespace _1258_Manager
 			}
 			catch (Exception ex)
 			{
-				MessageBox.Show("getOutDbRaw, Exception: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				throw ex;
 			}
-
-			return 0;
 		}
 
 		public double getInDb(string dbTxt, int ZeroDbRaw)
@@ -127,10 +125,8 @@ namespace _1258_Manager
 			}
 			catch (Exception ex)
 			{
-				MessageBox.Show("getInDbRaw, Exception: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				throw ex;
 			}
-
-			return 0;
 		}
 
 		public string[] getMinMaxGsmInDb(int min, int max, int zero)

@@ -89,6 +89,7 @@ namespace _1258_Manager
 		{
 			HelpBrowser hb = new HelpBrowser("help/setupv1.htm");
 			hb.ShowDialog();
+			hb.Dispose();
 		}
 
 		private void OnFormHelpRequested(object sender, HelpEventArgs hlpevent)

@@ -654,14 +654,14 @@ namespace _1258_Manager
 			comboBoxGSMAttOut.Items.AddRange(outDbStr);
 			double tmpDb = getOutDb(GetUInt16(364), GsmOutDb);
 			tmpDb = System.Math.Round(tmpDb, 1, System.MidpointRounding.AwayFromZero);
-			comboBoxGSMAttOut.SelectedItem = tmpDb.ToString();
+			comboBoxGSMAttOut.Text = tmpDb.ToString();
 
 			// GsmInDb
 			string[] inDbStr = getMinMaxGsmInDb(0, 32767, GsmInDb);
 			comboBoxGSMGainIn.Items.AddRange(inDbStr);
 			tmpDb = getInDb(GetUInt16(366), GsmInDb);
 			tmpDb = System.Math.Round(tmpDb,1, System.MidpointRounding.AwayFromZero);
-			comboBoxGSMGainIn.SelectedItem = tmpDb.ToString();
+			comboBoxGSMGainIn.Text = tmpDb.ToString();
 
 			textBoxPOTS1TotalCycleTime.Text = GetUInt16(368);
 			textBoxPOTS1PowerUpTime.Text = GetByte(370);
@@ -755,8 +755,8 @@ namespace _1258_Manager
 				SetZeroTermString(20, textBoxGSMBatteryAlarmNr.Text);
 				SetZeroTermString(41, textBoxGSMBatteryAlarmText.Text);
 				SetZeroTermString(202, textBoxGSMBatteryResetText.Text);
-				SetUInt16(364, getOutDbRaw(comboBoxGSMAttOut.SelectedItem.ToString(), GsmOutDb).ToString());
-				SetUInt16(366, getInDbRaw(comboBoxGSMGainIn.SelectedItem.ToString(), GsmInDb).ToString());
+				SetUInt16(364, getOutDbRaw(comboBoxGSMAttOut.Text, GsmOutDb).ToString());
+				SetUInt16(366, getInDbRaw(comboBoxGSMGainIn.Text, GsmInDb).ToString());
 				SetUInt16(368, textBoxPOTS1TotalCycleTime.Text);
 				SetByte(370, textBoxPOTS1PowerUpTime.Text);
 				if(comboBoxTonesDialToneBatteryFault.SelectedIndex > 0)
@@ -813,6 +813,7 @@ namespace _1258_Manager
 		{
 			HelpBrowser helpBrowser = new HelpBrowser("help/setupv1.htm");
 			helpBrowser.ShowDialog();
+			helpBrowser.Dispose();
 		}
 
 		private void OnFormHelpRequested(object sender, HelpEventArgs hlpevent)
